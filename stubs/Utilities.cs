@@ -31,16 +31,8 @@ namespace Utilities
 
         public static byte[] GetBytes(ushort value, Constants.Endian endian)
         {
-            var bytes = new byte[2];
-            if (endian == Constants.Endian.Little)
-            {
-                BinaryPrimitives.WriteUInt16LittleEndian(bytes, value);
-            }
-            else
-            {
-                BinaryPrimitives.WriteUInt16BigEndian(bytes, value);
-            }
-            return bytes;
+            var bytes = GetBytes((uint)value, endian);
+            return endian == Constants.Endian.Little ? bytes[..2] : bytes[2..];
         }
 
         public static ushort ToUInt16(IList<byte> bytes, int index, Constants.Endian endian)
