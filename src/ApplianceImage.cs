@@ -30,9 +30,10 @@ namespace Programming
 
             #endregion Private Fields
 
-            public ImageHeader(byte imageType, ushort imageCrc, uint startAddress, uint size, Utilities.Constants.Endian endianess)
+            public ImageHeader(byte imageType, ushort headerCrc, ushort imageCrc, uint startAddress, uint size, Utilities.Constants.Endian endianess)
             {
                 ImageType = imageType;
+                HeaderCrc = headerCrc;
                 ImageCrc = imageCrc;
                 _startAddress = startAddress;
                 _size = size;
@@ -41,17 +42,21 @@ namespace Programming
 
             public byte ImageType { get; private set; }
 
+            public ushort HeaderCrc { get; private set; }
+
             public ushort ImageCrc { get; private set; }
 
             public Utilities.Constants.Endian Endianess { get; private set; }
 
             /// <summary>
-            /// The header as the board receives it: image CRC (2 bytes), image type (1), start
-            /// address (4) and size (4), each number in the header's endianness.
+            /// The header as the board receives it: header CRC (2 bytes), image CRC (2), image type (1),
+            /// start address (4) and size (4), each number in the header's endianness.
             /// </summary>
             public IEnumerable<byte> ToBytes()
             {
-                var bytes = new List<byte>(DataConverter.GetBytes(ImageCrc, Endianess)) { ImageType };
+                var bytes = new List<byte>(DataConverter.GetBytes(HeaderCrc, Endianess));
+                bytes.AddRange(DataConverter.GetBytes(ImageCrc, Endianess));
+                bytes.Add(ImageType);
                 bytes.AddRange(DataConverter.GetBytes(_startAddress, Endianess));
                 bytes.AddRange(DataConverter.GetBytes(_size, Endianess));
                 return bytes;

@@ -603,7 +603,7 @@ namespace Programming
             }
             
             // check header crc
-            if (DataConverter.ToUInt16(statusAndHeader, 5, header.Endianess) != header.ImageCrc)
+            if (DataConverter.ToUInt16(statusAndHeader, 5, header.Endianess) != header.HeaderCrc)
             {
                 return false;
             }

@@ -16,14 +16,14 @@ namespace Programming.Tests
         /// <summary>
         /// Two sections with a gap between them, 286 bytes from start in all: not a multiple of the
         /// board's write alignment of 4. The CRC is that of the range with 0xFF in the gap, as the
-        /// image's build would compute it.
+        /// image's build would compute it; the header's own CRC is one the build would give it.
         /// </summary>
-        private static ApplianceImage MakeImage(uint start = 0x1000, Endian endian = Endian.Little, ushort? crc = null)
+        private static ApplianceImage MakeImage(uint start = 0x1000, Endian endian = Endian.Little, ushort? crc = null, ushort headerCrc = 0x5AC3)
         {
             var low = Enumerable.Range(0, 100).Select(i => (byte)i).ToArray();
             var high = Enumerable.Range(0, 30).Select(i => (byte)(0xA0 + i)).ToArray();
             var laidOut = low.Concat(Enumerable.Repeat((byte)0xFF, 0x100 - low.Length)).Concat(high).ToList();
-            var header = new ApplianceImage.ImageHeader(1, crc ?? SimulatedBoard.Crc16(laidOut), start, (uint)laidOut.Count, endian);
+            var header = new ApplianceImage.ImageHeader(1, headerCrc, crc ?? SimulatedBoard.Crc16(laidOut), start, (uint)laidOut.Count, endian);
             return new ApplianceImage(header, new[]
             {
                 new ApplianceImage.Section(start, low),
@@ -39,6 +39,7 @@ namespace Programming.Tests
 
             Assert.Equal(Constants.DownloadStatus.ImageDownloadedSuccessfully, bootloader.DownloadImage(image, false, changeModeDelay: Delay));
             Assert.Equal(Constants.DownloadStatus.ImagePresent, bootloader.DownloadImage(image, false, changeModeDelay: Delay));
+            Assert.False(bootloader.CheckExistingImage(MakeImage(headerCrc: 0x1234).Header));
             Assert.Equal(Constants.DownloadStatus.ImageDownloadedSuccessfully, bootloader.DownloadImage(image, true, changeModeDelay: Delay));
         }
 
