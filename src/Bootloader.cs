@@ -138,7 +138,7 @@ namespace Programming
             using (var timer = new Timer(HeartBeat, null, 0, HeartbeatPeriodMsec))
             {
                 // send header, check board response			
-                if (SendHeader(image.Header, TryLimit) != (byte)Constants.ResultCode.Success)
+                if (SendHeader(image.Header, TryLimit) != Constants.ResultCode.Success)
                 {
                     return Constants.DownloadStatus.ImageRejected;
                 }
@@ -198,7 +198,7 @@ namespace Programming
         /// <param name="tries">The number of times to attempt to send the header</param>
         public byte SendHeader(ApplianceImage.ImageHeader header, byte tries = 1)
         {
-            var data = new List<Byte>() { (byte)Constants.Command.Secondary.SendHeader };
+            var data = new List<Byte>() { Constants.Command.Secondary.SendHeader };
             data.AddRange(header.ToBytes());
             var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, data);
 
@@ -215,7 +215,7 @@ namespace Programming
                 --tries;
             }
 
-            return (byte)Constants.ResultCode.NoResponse;
+            return Constants.ResultCode.NoResponse;
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace Programming
             // program
             var currentTries = tries;
             // The count is cast to a byte, so a chunk must fit in 255 bytes.
-            var programData = new List<byte>() { (byte)Constants.Command.Secondary.WriteFlash, (byte)data.Count };
+            var programData = new List<byte>() { Constants.Command.Secondary.WriteFlash, (byte)data.Count };
             // The address goes on the wire as four little-endian bytes.
             programData.AddRange(DataConverter.GetBytes(address, Utilities.Constants.Endian.Little));  // Write address, four bytes, Little endian
             programData.AddRange(data);  // adding the data to write to the request data
@@ -255,7 +255,7 @@ namespace Programming
                     Thread.Sleep(FlashWriteFailBaseDelay + ((currentTries - tries) * FlashWriteFailDelayIncrement));
                 }
             }
-            return (byte)Constants.ResultCode.NoResponse;
+            return Constants.ResultCode.NoResponse;
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ namespace Programming
                     // acknowledges it. A failed chunk aborts the whole image.
                     var chunk = data.GetRange( 0, Math.Min(data.Count, maxWrite));
                     var result = WriteFlash(address, chunk, FlashWriteTryLimit);
-                    if (result == (byte)Constants.ResultCode.Success)
+                    if (result == Constants.ResultCode.Success)
                     {
                         data.RemoveRange(0, chunk.Count);
                         address += (uint)(chunk.Count);
@@ -343,7 +343,7 @@ namespace Programming
         /// <returns> Return whether the Write memory has been erased.</returns>
         public bool EraseFlash(byte waitBuffer = 1, byte tries = 1)
         {
-            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, new List<byte>() { (byte)Constants.Command.Secondary.EraseFlash });
+            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, new List<byte>() { Constants.Command.Secondary.EraseFlash });
             while (tries > 0)
             {
                 // The erase can take a long time, so each read waits up to 10 s and is tried up to
@@ -386,7 +386,7 @@ namespace Programming
         /// <param name="tries">The number of times to attempt to send the header</param>
         public bool ToggleWriteToFlash(Constants.FlashState state, byte tries = 1)
         {
-            var data = new List<byte> { (byte)Constants.Command.Secondary.EnableFlashWrite, (byte)state };
+            var data = new List<byte> { Constants.Command.Secondary.EnableFlashWrite, (byte)state };
             var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, data);
 
             while (tries > 0)
@@ -417,7 +417,7 @@ namespace Programming
             {
                 destination = _boardAddress;
             }
-            var message = new GeaMessage(_sourceAddress, destination, Constants.Command.Primary, new byte[] { (byte)Constants.Command.Secondary.HeartBeat });
+            var message = new GeaMessage(_sourceAddress, destination, Constants.Command.Primary, new byte[] { Constants.Command.Secondary.HeartBeat });
             _geaNode.Write(message);
         }
 
@@ -453,7 +453,7 @@ namespace Programming
         /// <param name="tries">The number of times to retry the write to enter bootloader mode</param>
         public bool EnterBootloaderMode(bool broadcast = false, byte tries = 1)
         {
-            var parameters = new GeaMessage.List(new byte[] { (byte)Constants.Command.Secondary.GoToBootloader });
+            var parameters = new GeaMessage.List(new byte[] { Constants.Command.Secondary.GoToBootloader });
             // The board expects the ASCII bytes "BOOT" after the command byte.
             parameters.AddRange(System.Text.Encoding.ASCII.GetBytes("BOOT"));
             var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, parameters);
@@ -468,7 +468,7 @@ namespace Programming
         /// <param name="tries">The number of times to retry the write to exit bootloader mode</param>
         public bool ExitBootloaderMode(bool broadcast = false, byte delay = 0x01, byte tries = 1)
         {
-            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, new byte[] { (byte)Constants.Command.Secondary.Reset, delay });
+            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, new byte[] { Constants.Command.Secondary.Reset, delay });
             return ExecuteWrite(message, broadcast, tries);
         }
 
@@ -534,7 +534,7 @@ namespace Programming
         /// </summary>
         public IEnumerable<byte> GetSoftwareVersion(byte tries = 1)
         {
-            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, new byte[] { (byte)Constants.Command.Secondary.RequestVersion });
+            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, new byte[] { Constants.Command.Secondary.RequestVersion });
             
             while (tries > 0)
             {
@@ -557,7 +557,7 @@ namespace Programming
         {
             var data = new List<byte>()
             {
-                (byte) Constants.Command.Secondary.RequestImageStatusAndHeader,
+                Constants.Command.Secondary.RequestImageStatusAndHeader,
                 imageType
             };
 
@@ -619,7 +619,7 @@ namespace Programming
         {
             var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, new List<byte>()
             {
-                (byte)Constants.Command.Secondary.RequestGeaConfig
+                Constants.Command.Secondary.RequestGeaConfig
             });
 
             while (tries > 0)
@@ -645,7 +645,7 @@ namespace Programming
         {
             var readParametric = new List<byte>();
 
-            var sections = new List<byte>() { (byte)Constants.Command.Secondary.ReadParametric, (byte)parameter };
+            var sections = new List<byte>() { Constants.Command.Secondary.ReadParametric, parameter };
             var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, sections);
 
             while (tries > 0)
@@ -662,7 +662,7 @@ namespace Programming
                         break;
                     }
                     // A 4-byte success reply carries a 2-byte value starting at index 2.
-                    if (response.Data[1] == (byte)Constants.ResultCode.Success && response.Data.Count == 4)
+                    if (response.Data[1] == Constants.ResultCode.Success && response.Data.Count == 4)
                     {
                         readParametric.AddRange(response.Data.GetRange(2, 2));
                         break;
@@ -690,7 +690,7 @@ namespace Programming
         public byte WriteParametricData(byte parameter, List<byte> bytes, byte tries = 1)
         {
             // The count is cast to a byte, so more than 255 bytes would wrap around.
-            var dataToWrite = new List<byte>() { (byte)Constants.Command.Secondary.WriteParametric, (byte)parameter, (byte)bytes.Count };
+            var dataToWrite = new List<byte>() { Constants.Command.Secondary.WriteParametric, parameter, (byte)bytes.Count };
             dataToWrite.AddRange(bytes);
             var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, dataToWrite);
             while (tries > 0)
