@@ -34,7 +34,7 @@ namespace Programming
 
         // GEA Protocol related members
         private readonly byte _boardAddress;
-        private readonly Byte _sourceAddress;
+        private readonly byte _sourceAddress;
         private readonly IGeaNode _geaNode;
 
         // industrial state variables
@@ -198,7 +198,7 @@ namespace Programming
         /// <param name="tries">The number of times to attempt to send the header</param>
         public byte SendHeader(ApplianceImage.ImageHeader header, byte tries = 1)
         {
-            var data = new List<Byte>() { Constants.Command.Secondary.SendHeader };
+            var data = new List<byte>() { Constants.Command.Secondary.SendHeader };
             data.AddRange(header.ToBytes());
             var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, data);
 
@@ -227,7 +227,7 @@ namespace Programming
         public byte WriteFlash(uint address, List<byte> data, byte tries = 1)
         {
             // program
-            var currentTries = tries;
+            var initialTries = tries;
             // The count is cast to a byte, so a chunk must fit in 255 bytes.
             var programData = new List<byte>() { Constants.Command.Secondary.WriteFlash, (byte)data.Count };
             // The address goes on the wire as four little-endian bytes.
@@ -252,7 +252,7 @@ namespace Programming
                 {
                     // Back-off grows with each failed attempt: 150 ms after the first miss, 250 ms
                     // after the second, and so on. No sleep follows the last attempt.
-                    Thread.Sleep(FlashWriteFailBaseDelay + ((currentTries - tries) * FlashWriteFailDelayIncrement));
+                    Thread.Sleep(FlashWriteFailBaseDelay + ((initialTries - tries) * FlashWriteFailDelayIncrement));
                 }
             }
             return Constants.ResultCode.NoResponse;
@@ -645,8 +645,8 @@ namespace Programming
         {
             var readParametric = new List<byte>();
 
-            var sections = new List<byte>() { Constants.Command.Secondary.ReadParametric, parameter };
-            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, sections);
+            var data = new List<byte>() { Constants.Command.Secondary.ReadParametric, parameter };
+            var message = new GeaMessage(_sourceAddress, _boardAddress, Constants.Command.Primary, data);
 
             while (tries > 0)
             {
