@@ -37,7 +37,7 @@ namespace Programming
         private readonly byte _sourceAddress;
         private readonly IGeaNode _geaNode;
 
-        // industrial state variables
+        // internal state variables
         private bool _raiseEvents;
         private bool _downloading;
 
@@ -717,7 +717,7 @@ namespace Programming
         #region events
 
         /// <summary>
-        /// Event emitted when the program has completed to computer at varying levels of completion
+        /// Event emitted as the image is programmed, at varying levels of completion
         /// </summary>
         public event EventHandler<ProgressEventArgs> Progress;
 
